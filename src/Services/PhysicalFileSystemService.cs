@@ -46,8 +46,8 @@ public sealed class PhysicalFileSystemService : IFileSystemService
     /// </summary>
     public IEnumerable<FileSystemEntry> EnumerateEntries(string rootPath, RenameTarget target, bool includeSubfolders)
     {
-        var includeFiles = target is RenameTarget.FilesOnly or RenameTarget.FilesAndFolders;
-        var includeFolders = target is RenameTarget.FoldersOnly or RenameTarget.FilesAndFolders;
+        var includeFiles = target is RenameTarget.Files or RenameTarget.FilesAndFolders;
+        var includeFolders = target is RenameTarget.Folders or RenameTarget.FilesAndFolders;
         var subdirectories = includeSubfolders ? EnumerateDirectoriesSafe(rootPath).ToList() : [];
         // The root itself is searched for files but is never yielded as a folder entry.
         IEnumerable<string> searchRoots = includeSubfolders ? [rootPath, .. subdirectories] : [rootPath];

@@ -22,7 +22,7 @@ public sealed class RenameNameGenerator
             var width = Math.Max(1, rules.Digits);
             var number = sequenceNumber.ToString(new string('0', width));
             var separator = rules.Separator ?? string.Empty;
-            result = rules.CounterPosition == CounterPosition.Start
+            result = rules.CounterPosition == CounterPosition.BeforeName
                 ? number + separator + result
                 : result + separator + number;
         }
