@@ -56,6 +56,7 @@ public sealed class RenameOperationService
     public RenameOperationResult UndoLast()
     {
         var errors = new List<string>();
+        var failed = new List<RenameHistoryItem>();
         var undone = 0;
         var history = _lastOperation;
         // Reverse order undoes folders before files, restoring parent paths before the files
@@ -69,6 +70,7 @@ public sealed class RenameOperationService
                 if (_fileSystem.TargetExists(item.OriginalPath))
                 {
                     errors.Add($"{Path.GetFileName(item.NewPath)}: o nome original já existe.");
+                    failed.Add(item);
                     continue;
                 }
 
@@ -78,15 +80,14 @@ public sealed class RenameOperationService
             catch (Exception ex) when (ex is IOException or UnauthorizedAccessException or System.Security.SecurityException)
             {
                 errors.Add($"{Path.GetFileName(item.NewPath)}: {FormatRenameError(ex)}");
+                failed.Add(item);
             }
         }
 
-        // History is kept while any item failed, so undo can be retried; items that did revert
-        // remain in it.
-        if (errors.Count == 0)
-        {
-            _lastOperation = [];
-        }
+        // Only the items that failed stay in the history, in their original order, so a retry
+        // undoes exactly the rest.
+        failed.Reverse();
+        _lastOperation = failed;
 
         return new RenameOperationResult
         {

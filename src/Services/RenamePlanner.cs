@@ -70,6 +70,13 @@ public sealed class RenamePlanner
                 continue;
             }
 
+            if (!_fileSystem.CanWriteInDirectory(item.Item.DirectoryPath))
+            {
+                item.Status = PreviewStatus.PermissionDenied;
+                item.Message = "Sem permissão para alterar itens nesta pasta.";
+                continue;
+            }
+
             // An existing target that is the item itself under a different case is not a conflict,
             // allowing case-only renames.
             if (_fileSystem.TargetExists(item.NewFullPath) && !string.Equals(item.Item.FullPath, item.NewFullPath, StringComparison.OrdinalIgnoreCase))

@@ -145,7 +145,7 @@ public sealed class JobTests : IDisposable
         CreateFile("b.txt");
         var service = new RenameOperationService(_fileSystem);
         service.Apply(Preview(new RenameRules { Prefix = "x_" }));
-        CreateFile("b.txt");
+        var blocker = CreateFile("b.txt");
 
         var first = service.UndoLast();
 
@@ -153,5 +153,39 @@ public sealed class JobTests : IDisposable
         Assert.True(File.Exists(Path.Combine(_root, "a.txt")));
         Assert.True(File.Exists(Path.Combine(_root, "x_b.txt")));
         Assert.True(service.HasUndo);
+
+        File.Delete(blocker);
+        var retry = service.UndoLast();
+
+        Assert.Empty(retry.Errors);
+        Assert.Equal(["a.txt", "b.txt"], Directory.GetFiles(_root).Select(Path.GetFileName).Order());
+        Assert.False(service.HasUndo);
+    }
+
+    [Fact]
+    public void Preview_MarksItemsInAFolderWithoutWritePermissionAndApplySkipsThem()
+    {
+        CreateFile("a.txt");
+        var fileSystem = new ReadOnlyFileSystem(_fileSystem);
+        var preview = new RenamePlanner(fileSystem).GeneratePreview(_root, RenameTarget.Files, false, new RenameRules { Prefix = "x_" });
+
+        var result = new RenameOperationService(fileSystem).Apply(preview);
+
+        Assert.Equal(PreviewStatus.PermissionDenied, Assert.Single(preview).Status);
+        Assert.Equal(0, result.TotalRenamed);
+        Assert.True(File.Exists(Path.Combine(_root, "a.txt")));
+    }
+
+    /// <summary>
+    /// Reports every folder as not writable, which tests running as root cannot get from the disk.
+    /// </summary>
+    private sealed class ReadOnlyFileSystem(IFileSystemService inner) : IFileSystemService
+    {
+        public bool DirectoryExists(string path) => inner.DirectoryExists(path);
+        public bool TargetExists(string path) => inner.TargetExists(path);
+        public bool CanWriteInDirectory(string directoryPath) => false;
+        public IEnumerable<FileSystemEntry> EnumerateEntries(string rootPath, RenameTarget target, bool includeSubfolders) =>
+            inner.EnumerateEntries(rootPath, target, includeSubfolders);
+        public void Rename(FileSystemEntryKind kind, string sourcePath, string targetPath) => inner.Rename(kind, sourcePath, targetPath);
     }
 }
