@@ -166,7 +166,7 @@ public sealed class JobTests : IDisposable
     public void Preview_MarksItemsInAFolderWithoutWritePermissionAndApplySkipsThem()
     {
         CreateFile("a.txt");
-        var fileSystem = new ReadOnlyFileSystem(_fileSystem);
+        var fileSystem = new SimulatedFileSystem(_fileSystem, writable: false);
         var preview = new RenamePlanner(fileSystem).GeneratePreview(_root, RenameTarget.Files, false, new RenameRules { Prefix = "x_" });
 
         var result = new RenameOperationService(fileSystem).Apply(preview);
@@ -176,14 +176,31 @@ public sealed class JobTests : IDisposable
         Assert.True(File.Exists(Path.Combine(_root, "a.txt")));
     }
 
+    [Fact]
+    public void UndoLast_RestoresACaseOnlyRenameOnADiskThatIgnoresCase()
+    {
+        CreateFile("a.txt");
+        var fileSystem = new SimulatedFileSystem(_fileSystem, ignoreCase: true);
+        var service = new RenameOperationService(fileSystem);
+        service.Apply(new RenamePlanner(fileSystem).GeneratePreview(_root, RenameTarget.Files, false, new RenameRules { CaseMode = TextCaseMode.Upper }));
+
+        var undo = service.UndoLast();
+
+        Assert.Empty(undo.Errors);
+        Assert.Equal(["a.txt"], Directory.GetFiles(_root).Select(Path.GetFileName));
+    }
+
     /// <summary>
-    /// Reports every folder as not writable, which tests running as root cannot get from the disk.
+    /// Gives answers that tests running as root on Linux cannot get from the disk: folders that are
+    /// not writable, or names found without regard to case, as on Windows.
     /// </summary>
-    private sealed class ReadOnlyFileSystem(IFileSystemService inner) : IFileSystemService
+    private sealed class SimulatedFileSystem(IFileSystemService inner, bool writable = true, bool ignoreCase = false) : IFileSystemService
     {
         public bool DirectoryExists(string path) => inner.DirectoryExists(path);
-        public bool TargetExists(string path) => inner.TargetExists(path);
-        public bool CanWriteInDirectory(string directoryPath) => false;
+        public bool TargetExists(string path) => ignoreCase
+            ? Directory.EnumerateFileSystemEntries(Path.GetDirectoryName(path)!).Any(entry => string.Equals(entry, path, StringComparison.OrdinalIgnoreCase))
+            : inner.TargetExists(path);
+        public bool CanWriteInDirectory(string directoryPath) => writable && inner.CanWriteInDirectory(directoryPath);
         public IEnumerable<FileSystemEntry> EnumerateEntries(string rootPath, RenameTarget target, bool includeSubfolders) =>
             inner.EnumerateEntries(rootPath, target, includeSubfolders);
         public void Rename(FileSystemEntryKind kind, string sourcePath, string targetPath) => inner.Rename(kind, sourcePath, targetPath);
