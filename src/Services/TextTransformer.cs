@@ -29,9 +29,9 @@ public sealed class TextTransformer
 
         result = rules.CaseMode switch
         {
-            Models.TextCaseMode.Upper => result.ToUpperInvariant(),
-            Models.TextCaseMode.Lower => result.ToLowerInvariant(),
-            Models.TextCaseMode.Title => CultureInfo.CurrentCulture.TextInfo.ToTitleCase(result.ToLower(CultureInfo.CurrentCulture)),
+            TextCaseMode.Upper => result.ToUpperInvariant(),
+            TextCaseMode.Lower => result.ToLowerInvariant(),
+            TextCaseMode.Title => CultureInfo.CurrentCulture.TextInfo.ToTitleCase(result.ToLower(CultureInfo.CurrentCulture)),
             _ => result
         };
 
