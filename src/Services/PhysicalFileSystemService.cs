@@ -20,7 +20,7 @@ public sealed class PhysicalFileSystemService : IFileSystemService
             // A random name keeps the probe from colliding with an existing file or a concurrent
             // probe.
             var probePath = Path.Combine(directoryPath, $".renomeadorpro-{Guid.NewGuid():N}.tmp");
-            using (var stream = File.Create(probePath, 1, FileOptions.DeleteOnClose))
+            using (File.Create(probePath, 1, FileOptions.DeleteOnClose))
             {
                 // DeleteOnClose removes the probe as soon as the handle is closed.
             }
