@@ -66,7 +66,8 @@ public sealed class RenameOperationService
             try
             {
                 // An item whose original name is taken again is skipped, so the undo never
-                // overwrites an existing item; after a case-only rename the name found is the item itself.
+                // overwrites an existing item; after a case-only rename the name found is the item
+                // itself.
                 if (_fileSystem.TargetExists(item.OriginalPath) && !string.Equals(item.OriginalPath, item.NewPath, StringComparison.OrdinalIgnoreCase))
                 {
                     errors.Add($"{Path.GetFileName(item.NewPath)}: o nome original já existe.");
